@@ -140,7 +140,7 @@ public class VisualComponentService
 
             var linksFiltered = list.SelectMany(s => s.WebLinks.Where(w
                  => w.ActivatedDate != null
-                 && w.DeactivatedDate == null));
+                 && w.DeactivatedDate == null)).ToList();
 
             foreach (var v in list)
             {
