@@ -9,7 +9,7 @@ using VallaLio.Solution.SmartLoyalty.Service.VisualComponentContext;
 
 namespace VallaLio.Solution.SmartLoyalty.Cms.Domain.TagContext
 {
-    internal class TagService
+    public class TagService
     {
         private readonly IDataContext context;
 
