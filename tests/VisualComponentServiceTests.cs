@@ -1,10 +1,14 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using VallaLio.Seed.NLayer.Data.Ordering;
 using VallaLio.Seed.ExceptionHandling;
 using VallaLio.Solution.SmartLoyalty.Cms.Domain.VisualComponentContext;
+using VallaLio.Solution.SmartLoyalty.Cms.Domain.WebLinkContext;
 using VallaLio.Solution.SmartLoyalty.Service.BaseDto;
 using VallaLio.Solution.SmartLoyalty.Service.CmsContext;
+using VallaLio.Solution.SmartLoyalty.Service.TagContext;
+using VallaLio.Solution.SmartLoyalty.Service.VisualComponentContext;
 using Xunit;
 
 namespace VallaLio.Solution.SmartLoyalty.Cms.Domain.Tests
@@ -67,6 +71,69 @@ namespace VallaLio.Solution.SmartLoyalty.Cms.Domain.Tests
             Assert.Equal(new[] { "Alpha:Alpha/on", "Beta:Beta/on" },
                 Query(0, 10, SortDirection.Ascending, Filter("PromotionType"), Filter("ExchangeType")));
             Assert.Equal(new[] { "Beta:Beta/on" }, Query(0, 10, SortDirection.Ascending, Filter("PointsMin", "400")));
+        }
+
+        [Fact]
+        public void UpdateChangesFieldsSwapsLinksReusesTagsAndSetsAttributes()
+        {
+            var summerId = Add(Component("Other", "HomeSlider", "summer")).Tags.Single().Id;
+            var main = Component("Main", "HomeSlider", "keep", "drop");
+            main.Attributes.Add(new VisualComponentAttributeValueDto { AttributeCode = "Points", Value = "100" });
+            var id = Add(main).Id;
+            var dto = new VisualComponentService(NewContext()).GetVisualComponent(id).AdaptToVisualComponentDto();
+            var oldLinkId = dto.WebLinks.Single().Id;
+            dto.Name = "Renamed";
+            dto.UpdateFile = true;
+            var newLink = Link("Main/new", true);
+            newLink.VisualComponentId = id;
+            dto.WebLinks = new List<WebLinkDto> { newLink };
+            dto.Tags = dto.Tags.Where(t => t.Text == "keep").Append(new TagDto { Text = "SUMMER" }).ToList();
+            dto.Attributes.Single().Value = "200";
+
+            new VisualComponentService(NewContext()).UpdateVisualComponent(dto);
+
+            var read = new VisualComponentService(NewContext()).GetVisualComponent(id);
+            Assert.Equal("Renamed", read.Name);
+            Assert.Equal("Main/new", Assert.Single(read.WebLinks).Url);
+            Assert.NotNull(new WebLinkService(NewContext()).GetWebLink(oldLinkId).DeactivatedDate);
+            Assert.Equal(new[] { "keep", "summer" }, read.Tags.Select(t => t.Text).OrderBy(t => t));
+            Assert.Equal(summerId, read.Tags.Single(t => t.Text == "summer").Id);
+            Assert.Equal("200", Assert.Single(read.Attributes).Value);
+        }
+
+        [Fact]
+        public void RatingStoresTheValorationForTheComponent()
+        {
+            var id = Add(Component("Rated", "HomeSlider")).Id;
+            var date = DateTimeOffset.UtcNow;
+            var customer = Guid.NewGuid();
+
+            new VisualComponentService(NewContext()).ValueVisualComponent(new VisualComponentDto
+            {
+                Id = id,
+                VisualComponentValoration = new VisualComponentValorationDto { Score = 4, Date = date, CustomerId = customer }
+            });
+
+            var stored = Assert.Single(NewContext().GetView<VisualComponentValoration, int>().GetAll());
+            Assert.Equal((id, 4, date, customer), (stored.VisualComponentId, stored.Score, stored.Date, stored.CustomerId));
+        }
+
+        [Fact]
+        public void StateWordsDeactivateAndActivateAndOtherWordsChangeNeither()
+        {
+            var id = Add(Component("Switched", "HomeSlider")).Id;
+            VisualComponent Modify(string state, string note)
+            {
+                new VisualComponentService(NewContext()).ModifyVisualComponentState(id, state, note);
+                return new VisualComponentService(NewContext()).GetVisualComponent(id);
+            }
+
+            var off = Modify("Inactivo", "expired");
+            Assert.Equal((false, true, "expired"), (off.ActivatedDate.HasValue, off.DeactivatedDate.HasValue, off.DeactivateNote));
+            var on = Modify("activo", null);
+            Assert.Equal((true, false, ""), (on.ActivatedDate.HasValue, on.DeactivatedDate.HasValue, on.DeactivateNote));
+            var same = Modify("pausado", null);
+            Assert.Equal((on.ActivatedDate, on.DeactivatedDate), (same.ActivatedDate, same.DeactivatedDate));
         }
     }
 }
