@@ -71,6 +71,9 @@ namespace VallaLio.Solution.SmartLoyalty.Cms.Domain.Tests
             Assert.Equal(new[] { "Alpha:Alpha/on", "Beta:Beta/on" },
                 Query(0, 10, SortDirection.Ascending, Filter("PromotionType"), Filter("ExchangeType")));
             Assert.Equal(new[] { "Beta:Beta/on" }, Query(0, 10, SortDirection.Ascending, Filter("PointsMin", "400")));
+            Assert.Equal(new[] { "Alpha:Alpha/on" },
+                Query(0, 10, SortDirection.Ascending, Filter("Name", "Alpha"), Filter("PromotionType"), Filter("ExchangeType")));
+
         }
 
         [Fact]

@@ -524,13 +524,14 @@ public class VisualComponentService
         {
             Specification<VisualComponent> VisualComponentSpecification = new TrueSpecification<VisualComponent>();
 
+            Specification<VisualComponent> typeSpecification = null;
             var type = string.Empty;
            
             foreach (var filter in filterInfo)
             {
                 if(filter != null && filter.Value != null)
                 {
-                    if (filter.Spec == null) return VisualComponentSpecification;
+                    if (filter.Spec == null) break;
 
                     if (filter.Spec.Equals("Code", StringComparison.InvariantCultureIgnoreCase))
                     {
@@ -607,12 +608,12 @@ public class VisualComponentService
                     {
                         if (type == string.Empty)
                         {
-                            VisualComponentSpecification &= SpecVisualComponentPromotionType();
+                            typeSpecification = SpecVisualComponentPromotionType();
                             type = "Promotion";
                         }
                         else
                         {
-                            VisualComponentSpecification |= SpecVisualComponentPromotionType();
+                            typeSpecification |= SpecVisualComponentPromotionType();
                         }
                     }
 
@@ -620,12 +621,12 @@ public class VisualComponentService
                     {
                         if (type == string.Empty)
                         {
-                            VisualComponentSpecification &= SpecVisualComponentPromotionWebType();
+                            typeSpecification = SpecVisualComponentPromotionWebType();
                             type = "PromotionWeb";
                         }
                         else
                         {
-                            VisualComponentSpecification |= SpecVisualComponentPromotionWebType();
+                            typeSpecification |= SpecVisualComponentPromotionWebType();
                         }
                     }
 
@@ -633,12 +634,12 @@ public class VisualComponentService
                     {
                         if (type == string.Empty)
                         {
-                            VisualComponentSpecification &= SpecVisualComponentExchangeType();
+                            typeSpecification = SpecVisualComponentExchangeType();
                             type = "Exchange";
                         }
                         else
                         {
-                            VisualComponentSpecification |= SpecVisualComponentExchangeType();
+                            typeSpecification |= SpecVisualComponentExchangeType();
                         }
                     }
 
@@ -646,12 +647,12 @@ public class VisualComponentService
                     {
                         if (type == string.Empty)
                         {
-                            VisualComponentSpecification &= SpecVisualComponentAllianceType();
+                            typeSpecification = SpecVisualComponentAllianceType();
                             type = "Alliance";
                         }
                         else
                         {
-                            VisualComponentSpecification |= SpecVisualComponentAllianceType();
+                            typeSpecification |= SpecVisualComponentAllianceType();
                         }
                     }
 
@@ -659,12 +660,12 @@ public class VisualComponentService
                     {
                         if (type == string.Empty)
                         {
-                            VisualComponentSpecification &= SpecVisualComponentHomeSliderType();
+                            typeSpecification = SpecVisualComponentHomeSliderType();
                             type = "HomeSlider";
                         }
                         else
                         {
-                            VisualComponentSpecification |= SpecVisualComponentHomeSliderType();
+                            typeSpecification |= SpecVisualComponentHomeSliderType();
                         }
                     }
 
@@ -696,7 +697,7 @@ public class VisualComponentService
                     }
                 }
             }
-            return VisualComponentSpecification;
+            return type == string.Empty ? VisualComponentSpecification : VisualComponentSpecification & typeSpecification;
         }
 
         private void UpdateWebLinks(VisualComponent visualComponent, VisualComponentDto visualComponentnDto)
