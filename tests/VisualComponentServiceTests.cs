@@ -74,6 +74,10 @@ namespace VallaLio.Solution.SmartLoyalty.Cms.Domain.Tests
             Assert.Equal(new[] { "Alpha:Alpha/on" },
                 Query(0, 10, SortDirection.Ascending, Filter("Name", "Alpha"), Filter("PromotionType"), Filter("ExchangeType")));
 
+            var lastId = 0;
+            for (var i = 0; i < 8; i++) lastId = Add(Component("Filler", "HomeSlider")).Id;
+            var byId = new List<SortInfo> { new SortInfo { Field = "Id", Direction = SortDirection.Descending } };
+            Assert.Equal(lastId, Assert.Single(new VisualComponentService(NewContext()).QueryVisualComponent(0, 1, byId, new FilterInfo[0])).Id);
         }
 
         [Fact]

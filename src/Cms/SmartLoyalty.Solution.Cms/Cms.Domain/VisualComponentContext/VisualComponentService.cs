@@ -111,7 +111,7 @@ public class VisualComponentService
             foreach (var sort in sortInfo)
             {
                 if (sort.Field.Equals("Id", StringComparison.InvariantCultureIgnoreCase))
-                    orderBy.Add(new OrderByExpression<VisualComponent, string>(pt => pt.Id.ToString(), sort.Direction));
+                    orderBy.Add(new OrderByExpression<VisualComponent, int>(pt => pt.Id, sort.Direction));
 
                 if (sort.Field.Equals("Code", StringComparison.InvariantCultureIgnoreCase))
                     orderBy.Add(new OrderByExpression<VisualComponent, string>(pt => pt.Code, sort.Direction));
