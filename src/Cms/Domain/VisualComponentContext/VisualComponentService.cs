@@ -361,18 +361,18 @@ public class VisualComponentService
 
         private Specification<VisualComponent> SpecVisualComponentByPointsMin(int minPoints)
         {
-            var VisualComponentAttributeValues = VisualComponentAttributeValueView.GetAll().ToList();
+            var visualComponentAttributeValues = VisualComponentAttributeValueView.GetAll().ToList();
 
-            var visualComponents = VisualComponentAttributeValues.Where(p => p.AttributeCode.Equals("Points") && int.Parse(p.Value) >= minPoints).Select(s => s.VisualComponentId);
+            var visualComponents = visualComponentAttributeValues.Where(p => p.AttributeCode.Equals("Points") && int.Parse(p.Value) >= minPoints).Select(s => s.VisualComponentId);
 
             return new DirectSpecification<VisualComponent>(c => visualComponents.Contains(c.Id) && c.Type == "Exchange");
         }
 
         private Specification<VisualComponent> SpecVisualComponentByPointsMax(int maxPoints)
         {
-            var VisualComponentAttributeValues = VisualComponentAttributeValueView.GetAll().ToList();
+            var visualComponentAttributeValues = VisualComponentAttributeValueView.GetAll().ToList();
 
-            var visualComponents = VisualComponentAttributeValues.Where(p => p.AttributeCode.Equals("Points") && int.Parse(p.Value) <= maxPoints).Select(s => s.VisualComponentId);
+            var visualComponents = visualComponentAttributeValues.Where(p => p.AttributeCode.Equals("Points") && int.Parse(p.Value) <= maxPoints).Select(s => s.VisualComponentId);
 
             return new DirectSpecification<VisualComponent>(c => visualComponents.Contains(c.Id) && c.Type == "Exchange");
         }
@@ -384,7 +384,7 @@ public class VisualComponentService
 
                 if (visualComponentInfo.VisualComponentAllianceId != 0)
                 {
-                    var VisualComponentAlliance = new VisualComponentAlliance()
+                    var visualComponentAlliance = new VisualComponentAlliance()
                     {
                         Name = visualComponentInfo.Name,
                         Code = visualComponentInfo.Code,
@@ -404,9 +404,9 @@ public class VisualComponentService
                         WebLinks = visualComponentInfo.WebLinks?.Select(t => WebLinkAdapter.MapToNewDomainEntity(t)).ToList(),
                         Tags = visualComponentInfo.Tags?.Select(t => TagAdapter.MapToNewDomainEntity(t)).ToList(),
                     };
-                    VisualComponentAllianceView.Add(VisualComponentAlliance);
+                    VisualComponentAllianceView.Add(visualComponentAlliance);
 
-                    return VisualComponentAlliance;
+                    return visualComponentAlliance;
                 }
 
                 if (visualComponentInfo.VisualComponentPromotionId != 0)
@@ -522,7 +522,7 @@ public class VisualComponentService
 
         private Specification<VisualComponent> GetVisualComponentSpecification(List<FilterInfo> filterInfo)
         {
-            Specification<VisualComponent> VisualComponentSpecification = new TrueSpecification<VisualComponent>();
+            Specification<VisualComponent> visualComponentSpecification = new TrueSpecification<VisualComponent>();
 
             Specification<VisualComponent> typeSpecification = null;
             var type = string.Empty;
@@ -535,73 +535,70 @@ public class VisualComponentService
 
                     if (filter.Spec.Equals("Code", StringComparison.InvariantCultureIgnoreCase))
                     {
-                        var value = filter.Value;
-                        VisualComponentSpecification &= SpecVisualComponentByCode(value);
+                        visualComponentSpecification &= SpecVisualComponentByCode(filter.Value);
                     }
 
                     if (filter.Spec.Equals("Id", StringComparison.InvariantCultureIgnoreCase))
                     {
-                        var value = filter.Value;
-                        VisualComponentSpecification &= SpecVisualComponentById(int.Parse(value));
+                        visualComponentSpecification &= SpecVisualComponentById(int.Parse(filter.Value));
                     }
 
                     if (filter.Spec.Equals("Name", StringComparison.InvariantCultureIgnoreCase))
                     {
-                        var value = filter.Value;
-                        VisualComponentSpecification &= SpecVisualComponentByName(value);
+                        visualComponentSpecification &= SpecVisualComponentByName(filter.Value);
                     }
 
                     if (filter.Spec.Equals("Active", StringComparison.InvariantCultureIgnoreCase))
                     {
-                        VisualComponentSpecification &= SpecVisualComponentByActive();
+                        visualComponentSpecification &= SpecVisualComponentByActive();
                     }
 
                     if (filter.Spec.Equals("Desactive", StringComparison.InvariantCultureIgnoreCase))
                     {
-                        VisualComponentSpecification &= SpecVisualComponentByDesactive();
+                        visualComponentSpecification &= SpecVisualComponentByDesactive();
                     }
 
                     if (filter.Spec.Equals("Create", StringComparison.InvariantCultureIgnoreCase))
                     {
-                        VisualComponentSpecification &= SpecVisualComponentByCreated();
+                        visualComponentSpecification &= SpecVisualComponentByCreated();
                     }
 
                     if (filter.Spec.Equals("Promotion", StringComparison.InvariantCultureIgnoreCase))
                     {
                         var id = int.Parse(filter.Value);
-                        VisualComponentSpecification &= SpecVisualComponentByPromotionId(id);
+                        visualComponentSpecification &= SpecVisualComponentByPromotionId(id);
                     }
 
                     if (filter.Spec.Equals("Exchange", StringComparison.InvariantCultureIgnoreCase))
                     {
                         var id = int.Parse(filter.Value);
-                        VisualComponentSpecification &= SpecVisualComponentByExchangeId(id);
+                        visualComponentSpecification &= SpecVisualComponentByExchangeId(id);
                     }
 
                     if (filter.Spec.Equals("Alliance", StringComparison.InvariantCultureIgnoreCase))
                     {
                         var id = int.Parse(filter.Value);
-                        VisualComponentSpecification &= SpecVisualComponentByAllianceId(id);
+                        visualComponentSpecification &= SpecVisualComponentByAllianceId(id);
                     }
 
                     if (filter.Spec.Equals("Card", StringComparison.InvariantCultureIgnoreCase))
                     {
-                        VisualComponentSpecification &= SpecVisualComponentOnlyCard();
+                        visualComponentSpecification &= SpecVisualComponentOnlyCard();
                     }
 
                     if (filter.Spec.Equals("Detail", StringComparison.InvariantCultureIgnoreCase))
                     {
-                        VisualComponentSpecification &= SpecVisualComponentOnlyDetail();
+                        visualComponentSpecification &= SpecVisualComponentOnlyDetail();
                     }
 
                     if (filter.Spec.Equals("HighLight", StringComparison.InvariantCultureIgnoreCase))
                     {
-                        VisualComponentSpecification &= SpecVisualComponentHighLight();
+                        visualComponentSpecification &= SpecVisualComponentHighLight();
                     }
 
                     if (filter.Spec.Equals("NotHighLight", StringComparison.InvariantCultureIgnoreCase))
                     {
-                        VisualComponentSpecification &= SpecVisualComponentNotHighLight();
+                        visualComponentSpecification &= SpecVisualComponentNotHighLight();
                     }
 
                     if (filter.Spec.Equals("PromotionType", StringComparison.InvariantCultureIgnoreCase))
@@ -671,36 +668,36 @@ public class VisualComponentService
 
                     if (filter.Spec.Equals("Tag", StringComparison.InvariantCultureIgnoreCase))
                     {
-                        VisualComponentSpecification &= SpecVisualComponentByTag(filter.Value);
+                        visualComponentSpecification &= SpecVisualComponentByTag(filter.Value);
                     }
 
                     if (filter.Spec.Equals("PointsMin", StringComparison.InvariantCultureIgnoreCase))
                     {
-                        VisualComponentSpecification &= SpecVisualComponentByPointsMin(int.Parse(filter.Value));
+                        visualComponentSpecification &= SpecVisualComponentByPointsMin(int.Parse(filter.Value));
                     }
 
                     if (filter.Spec.Equals("PointsMax", StringComparison.InvariantCultureIgnoreCase))
                     {
-                        VisualComponentSpecification &= SpecVisualComponentByPointsMax(int.Parse(filter.Value));
+                        visualComponentSpecification &= SpecVisualComponentByPointsMax(int.Parse(filter.Value));
                     }
 
                     if (filter.Spec.Equals("Text", StringComparison.InvariantCultureIgnoreCase))
                     {
-                        VisualComponentSpecification &= SpecVisualComponentByText(filter.Value);
+                        visualComponentSpecification &= SpecVisualComponentByText(filter.Value);
                     }
 
                     if (filter.Spec.Equals("AvailableActiveAndVigency", StringComparison.InvariantCultureIgnoreCase))
                     {
                         var timeZone = TimeZoneInfo.FromSerializedString(filter.Value);
 
-                        VisualComponentSpecification &= SpecVisualComponentAvailableActiveAndVigency(timeZone);
+                        visualComponentSpecification &= SpecVisualComponentAvailableActiveAndVigency(timeZone);
                     }
                 }
             }
-            return type == string.Empty ? VisualComponentSpecification : VisualComponentSpecification & typeSpecification;
+            return type == string.Empty ? visualComponentSpecification : visualComponentSpecification & typeSpecification;
         }
 
-        private void UpdateWebLinks(VisualComponent visualComponent, VisualComponentDto visualComponentnDto)
+        private void UpdateWebLinks(VisualComponent visualComponent, VisualComponentDto visualComponentDto)
         {
             var webLinkService = new WebLinkService(context);
 
@@ -711,9 +708,9 @@ public class VisualComponentService
                 webLinkService.ModifyWebLinkState(old.Id, "inactivo", string.Empty);
             }
 
-            if (visualComponentnDto.WebLinks != null)
+            if (visualComponentDto.WebLinks != null)
             {
-                foreach (var webLink in visualComponentnDto.WebLinks)
+                foreach (var webLink in visualComponentDto.WebLinks)
                 {
                     if (webLink.Id == 0)
                     {
@@ -723,12 +720,12 @@ public class VisualComponentService
             }
         }
 
-        private void UpdateTags(VisualComponent visualComponent, VisualComponentDto visualComponentnDto)
+        private void UpdateTags(VisualComponent visualComponent, VisualComponentDto visualComponentDto)
         {
             var tagsToBeDeleted = visualComponent.Tags
-                .Where(p => !visualComponentnDto.Tags.Any(p2 => p2.Id == p.Id)).ToList();
+                .Where(p => !visualComponentDto.Tags.Any(p2 => p2.Id == p.Id)).ToList();
 
-            foreach (var dto in visualComponentnDto.Tags.Where(t => t.Id == 0).ToList())
+            foreach (var dto in visualComponentDto.Tags.Where(t => t.Id == 0).ToList())
             {
                 var existing = VisualComponentTagView.GetFirst(t => t.Text.Equals(dto.Text, StringComparison.CurrentCultureIgnoreCase));
 
@@ -748,9 +745,9 @@ public class VisualComponentService
             }
         }
 
-        private void UpdateVisualComponentAttributes(VisualComponent visualComponent, VisualComponentDto visualComponentnDto)
+        private void UpdateVisualComponentAttributes(VisualComponent visualComponent, VisualComponentDto visualComponentDto)
         {
-            foreach (var x in visualComponentnDto.Attributes)
+            foreach (var x in visualComponentDto.Attributes)
             {
                 foreach (var att in visualComponent.Attributes)
                 {
@@ -765,7 +762,7 @@ public class VisualComponentService
 
         private void GetExistingTagsForNewVisualComponent(VisualComponent newVisualComponent)
         {
-            var tagsToBeAded = new List<Tag>();
+            var tagsToBeAdded = new List<Tag>();
             var tagsToBeRemoved = new List<Tag>();
 
             foreach (var tag in newVisualComponent.Tags)
@@ -775,7 +772,7 @@ public class VisualComponentService
                 if (existingTag != null)
                 {
                     tagsToBeRemoved.Add(tag);
-                    tagsToBeAded.Add(existingTag);
+                    tagsToBeAdded.Add(existingTag);
                 }
             }
 
@@ -784,7 +781,7 @@ public class VisualComponentService
                 newVisualComponent.Tags.Remove(tag);
             }
 
-            foreach (var tag in tagsToBeAded)
+            foreach (var tag in tagsToBeAdded)
             {
                 newVisualComponent.Tags.Add(tag);
             }
