@@ -40,7 +40,6 @@ namespace VallaLio.Solution.SmartLoyalty.Cms.Domain.WebLinkContext
             webLink.DeactivatedDate = webLinkDto.DeactivatedDate;
             webLink.Description = webLinkDto.Description;
             webLink.Name = webLinkDto.Name;
-            webLink.Description = webLinkDto.Description;
             webLink.Url = webLinkDto.Url;
             webLink.Order = webLinkDto.Order;
             webLink.VisualComponentId = webLinkDto.VisualComponentId;
