@@ -20,11 +20,6 @@ namespace VallaLio.Solution.SmartLoyalty.Cms.Domain.WebLinkContext
 
         #region Views
 
-        private IDataView<WebLink, int> ViewWebLink
-        {
-            get { return context.GetView<WebLink, int>(); }
-        }
-
         private IDataView<WebLink, int> WebLinkView
         {
             get
@@ -39,17 +34,17 @@ namespace VallaLio.Solution.SmartLoyalty.Cms.Domain.WebLinkContext
 
         #region method
 
-        public WebLink GetWebLink(int webContentId)
+        public WebLink GetWebLink(int webLinkId)
         {
-            return this.ViewWebLink.Get(webContentId);
+            return this.WebLinkView.Get(webLinkId);
         }
 
 
-        public WebLink AddWebLink(WebLinkDto webContentInfo)
+        public WebLink AddWebLink(WebLinkDto webLinkInfo)
         {
             try
             {
-                var webLink = this.NewWebLink(webContentInfo);
+                var webLink = this.NewWebLink(webLinkInfo);
 
                 this.context.ApplyChanges(false);
                 return webLink;
@@ -60,21 +55,21 @@ namespace VallaLio.Solution.SmartLoyalty.Cms.Domain.WebLinkContext
             }
         }
 
-        public WebLink NewWebLink(WebLinkDto webContentInfo)
+        public WebLink NewWebLink(WebLinkDto webLinkInfo)
         {
             try
             {
                 var entity = new WebLink
                 {
-                    Name = webContentInfo.Name,
-                    Description = webContentInfo.Description,
-                    CreatedDate = webContentInfo.CreatedDate,
-                    ActivatedDate = webContentInfo.ActivatedDate,
-                    DeactivatedDate = webContentInfo.DeactivatedDate,
-                    DeactivateNote = webContentInfo.DeactivateNote,
-                    Url = webContentInfo.Url,
-                    Order = webContentInfo.Order,
-                    VisualComponentId = webContentInfo.VisualComponentId
+                    Name = webLinkInfo.Name,
+                    Description = webLinkInfo.Description,
+                    CreatedDate = webLinkInfo.CreatedDate,
+                    ActivatedDate = webLinkInfo.ActivatedDate,
+                    DeactivatedDate = webLinkInfo.DeactivatedDate,
+                    DeactivateNote = webLinkInfo.DeactivateNote,
+                    Url = webLinkInfo.Url,
+                    Order = webLinkInfo.Order,
+                    VisualComponentId = webLinkInfo.VisualComponentId
                 };
                 this.WebLinkView.Add(entity);
                 return entity;
@@ -87,15 +82,14 @@ namespace VallaLio.Solution.SmartLoyalty.Cms.Domain.WebLinkContext
 
         public WebLink UpdateWebLinkt(WebLinkDto webLinkInfo)
         {
-            var modifiedVisualComponent = ModifyVisualComponent(webLinkInfo);
+            var modifiedWebLink = ModifyWebLink(webLinkInfo);
             this.context.ApplyChanges(false);
-            return modifiedVisualComponent;
+            return modifiedWebLink;
         }
 
         public WebLink ModifyWebLinkState(int webLinkId, string estado, string desactivatedNote)
         {
-            var webLinkService = new WebLinkService(this.context);
-            var data = webLinkService.GetWebLink(webLinkId);
+            var data = this.GetWebLink(webLinkId);
             if (estado.ToLower().Equals("inactivo"))
             {
                 data.DeactivatedDate = DateTimeOffset.UtcNow;
@@ -108,17 +102,17 @@ namespace VallaLio.Solution.SmartLoyalty.Cms.Domain.WebLinkContext
                 data.DeactivateNote = string.Empty;
                 data.ActivatedDate = DateTimeOffset.UtcNow;
             }
-            this.ViewWebLink.Modify(data);
+            this.WebLinkView.Modify(data);
             this.context.ApplyChanges(false);
             return data;
         }
 
-        private WebLink ModifyVisualComponent(WebLinkDto vcInfo)
+        private WebLink ModifyWebLink(WebLinkDto webLinkInfo)
         {
-            var visualComponent = this.WebLinkView.Get(vcInfo.Id);
-            vcInfo.AdaptToWebLink(visualComponent);
-            this.ViewWebLink.Modify(visualComponent);
-            return visualComponent;
+            var webLink = this.WebLinkView.Get(webLinkInfo.Id);
+            webLinkInfo.AdaptToWebLink(webLink);
+            this.WebLinkView.Modify(webLink);
+            return webLink;
         }
         #endregion
     }
