@@ -38,15 +38,15 @@ namespace VallaLio.Solution.SmartLoyalty.Cms.Domain.VisualComponentContext
                 Attributes = entity.Attributes.Select(i => i.MapToDto()).ToList(),
                 Tags = entity.Tags.Select(i => i.MapToDto()).ToList()
             };
-            if(entity as VisualComponentAlliance != null)
+            if(entity is VisualComponentAlliance)
             {
                 return entity.AdaptToVisualComponentAllianceDto();
             }
-            if(entity as VisualComponentPromotion != null)
+            if(entity is VisualComponentPromotion)
             {
                 return entity.AdaptToVisualComponentPromotionDto();
             }
-            if(entity as VisualComponentExchange != null)
+            if(entity is VisualComponentExchange)
             {
                 return entity.AdaptToVisualComponentExchangeDto();
             }
